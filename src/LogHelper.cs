@@ -14,6 +14,11 @@ namespace PELRIFEN.SerialPort
 
     public class LogHelper
     {
+        static LogHelper()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         private static string logPath = string.Empty;
 
         public static string LogPath
@@ -22,7 +27,7 @@ namespace PELRIFEN.SerialPort
             {
                 if (logPath == string.Empty)
                 {
-                    logPath = System.AppDomain.CurrentDomain.BaseDirectory + "Logs\\";
+                    logPath = System.AppDomain.CurrentDomain.BaseDirectory + "Logs" + Path.DirectorySeparatorChar;
                 }
                 return logPath;
             }
@@ -94,8 +99,8 @@ namespace PELRIFEN.SerialPort
         /// <param name="pagestr">代码</param> 
         public static void CreateFile(string filename, string pagestr)
         {
-            filename = filename.Replace("/", "\\");
-            if (filename.IndexOf("\\") > -1) FolderCreate(filename.Substring(0, filename.LastIndexOf("\\")));
+            filename = filename.Replace('/', Path.DirectorySeparatorChar);
+            if (filename.IndexOf(Path.DirectorySeparatorChar) > -1) FolderCreate(filename.Substring(0, filename.LastIndexOf(Path.DirectorySeparatorChar)));
             StreamWriter fs1 = new StreamWriter(filename, false, Encoding.GetEncoding("GB2312"));
             fs1.Write(pagestr);
             fs1.Close();

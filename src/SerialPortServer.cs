@@ -26,6 +26,7 @@ namespace PELRIFEN.SerialPort
         public SerialPortServer(System.IO.Ports.SerialPort serialPort)
         {
             _SerialPort = serialPort;
+            _SerialPort.DataReceived += new SerialDataReceivedEventHandler(_SerialPort_DataReceived);
         }
 
         public SerialPortServer(string portName, int baudRate)
