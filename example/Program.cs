@@ -1,9 +1,7 @@
 using System;
 using PELRIFEN.SerialPort;
 
-/// <summary>
-/// 示例：打开命令行指定的串口（9600），打印收到的数据，把标准输入的每一行写入串口
-/// </summary>
+//示例：打开命令行指定的串口（9600），打印收到的数据，把标准输入的每一行写入串口
 var server = new SerialPortServer(args[0], 9600);
 server.OnRunning += () => Console.WriteLine("running");
 server.OnRevData += data => Console.Write("received: " + data);
