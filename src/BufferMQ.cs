@@ -58,9 +58,7 @@ namespace PELRIFEN.SerialPort
                 {
                     return _MQ.Dequeue();
                 }
-                string result = _Buffer.ToString();
-                _Buffer.Clear();
-                return result;
+                return "";
             }
         }
 

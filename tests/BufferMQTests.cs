@@ -15,8 +15,9 @@ namespace PELRIFEN.SerialPort.Tests
             mq.Enqueue("rt");
             Assert.Equal("line1\r\nline2\r\n", mq.DeQueue());
             Assert.Equal(0, mq.QueueCount);
-            Assert.Equal("part", mq.DeQueue());
             Assert.Equal("", mq.DeQueue());
+            mq.Enqueue("\r\n");
+            Assert.Equal("part\r\n", mq.DeQueue());
         }
     }
 }

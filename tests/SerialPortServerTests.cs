@@ -29,15 +29,17 @@ namespace PELRIFEN.SerialPort.Tests
         }
 
         [Fact]
-        public void ReceivedDataArrivesInLinesThenTheRest()
+        public void ReceivedDataArrivesInWholeLines()
         {
             var server = Start(new SerialPortServer(_Pair.PortA, 9600));
             using (var device = _Pair.OpenDevice())
             {
-                device.Write("line1\r\nline2\r\npart");
-                Assert.True(SocatPair.WaitFor(() => string.Concat(_Received) == "line1\r\nline2\r\npart"));
+                device.Write("line1\r\nline2\r\npa");
+                Assert.True(SocatPair.WaitFor(() => _Received.Count == 1));
+                device.Write("rt\r\n");
+                Assert.True(SocatPair.WaitFor(() => string.Concat(_Received) == "line1\r\nline2\r\npart\r\n"));
             }
-            Assert.Equal(new[] { "line1\r\nline2\r\n", "part" }, _Received.ToArray());
+            Assert.Equal(new[] { "line1\r\nline2\r\n", "part\r\n" }, _Received.ToArray());
             server.Dispose("done");
         }
 
