@@ -17,9 +17,9 @@ namespace PELRIFEN.SerialPort
         public static string Find(string doc, string startTag, string endTag)
         {
             //整型变量
-            int num1;
-            int num2;
-            int num3;
+            int startIndex;
+            int endIndex;
+            int length;
 
             //检查参数
             if (doc == null || startTag == null || endTag == null)
@@ -32,28 +32,28 @@ namespace PELRIFEN.SerialPort
             endTag = endTag.Replace(" ", "");
 
             //查找开始标记
-            num1 = doc.IndexOf(startTag) + startTag.Length;
+            startIndex = doc.IndexOf(startTag) + startTag.Length;
 
             //没有找到开始标记
-            if (num1 < startTag.Length)
+            if (startIndex < startTag.Length)
             {
                 return string.Empty;
             }
 
             //查找结束标记
-            num2 = doc.IndexOf(endTag, num1);
+            endIndex = doc.IndexOf(endTag, startIndex);
 
             //没有找到结束标记
-            if (num2 == -1)
+            if (endIndex == -1)
             {
-                num2 = doc.Length;
+                endIndex = doc.Length;
             }
 
             //计算子串长度
-            num3 = num2 - num1;
+            length = endIndex - startIndex;
 
             //返回值
-            return doc.Substring(num1, num3);
+            return doc.Substring(startIndex, length);
         }
 
 
@@ -67,9 +67,9 @@ namespace PELRIFEN.SerialPort
         public static string Find2(string doc, string startTag, string endTag)
         {
             //整型变量
-            int num1;
-            int num2;
-            int num3;
+            int startIndex;
+            int endIndex;
+            int length;
 
             //检查参数
             if (doc == null || startTag == null || endTag == null)
@@ -78,28 +78,28 @@ namespace PELRIFEN.SerialPort
             }
 
             //查找开始标记
-            num1 = doc.IndexOf(startTag) + startTag.Length;
+            startIndex = doc.IndexOf(startTag) + startTag.Length;
 
             //没有找到开始标记
-            if (num1 < startTag.Length)
+            if (startIndex < startTag.Length)
             {
                 return string.Empty;
             }
 
             //查找结束标记
-            num2 = doc.IndexOf(endTag, num1);
+            endIndex = doc.IndexOf(endTag, startIndex);
 
             //没有找到结束标记
-            if (num2 == -1)
+            if (endIndex == -1)
             {
-                num2 = doc.Length;
+                endIndex = doc.Length;
             }
 
             //计算子串长度
-            num3 = num2 - num1;
+            length = endIndex - startIndex;
 
             //返回值
-            return doc.Substring(num1, num3);
+            return doc.Substring(startIndex, length);
         }
 
         /// <summary>
@@ -113,9 +113,9 @@ namespace PELRIFEN.SerialPort
         public static string Find(string doc, string startTag, string endTag, bool is16)
         {
             //整型变量
-            int num1;
-            int num2;
-            int num3;
+            int startIndex;
+            int endIndex;
+            int length;
 
             //检查参数
             if (doc == null || startTag == null || endTag == null)
@@ -128,35 +128,35 @@ namespace PELRIFEN.SerialPort
             endTag = endTag.Replace(" ", "");
 
             //查找开始标记
-            num1 = doc.IndexOf(startTag) + startTag.Length;
+            startIndex = doc.IndexOf(startTag) + startTag.Length;
 
             //没有找到开始标记
-            if (num1 < startTag.Length)
+            if (startIndex < startTag.Length)
             {
                 return string.Empty;
             }
 
             //查找结束标记
-            num2 = doc.IndexOf(endTag, num1);
+            endIndex = doc.IndexOf(endTag, startIndex);
 
             //没有找到结束标记
-            if (num2 == -1)
+            if (endIndex == -1)
             {
-                num2 = doc.Length;
+                endIndex = doc.Length;
             }
 
             //计算子串长度
-            num3 = num2 - num1;
+            length = endIndex - startIndex;
 
             string result = "";
 
             if (is16)
             {
-                result = Convert16To10(doc.Substring(num1, num3));
+                result = Convert16To10(doc.Substring(startIndex, length));
             }
             else
             {
-                result = doc.Substring(num1, num3);
+                result = doc.Substring(startIndex, length);
             }
             return result;
         }
